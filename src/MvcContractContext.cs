@@ -6,6 +6,11 @@ using birzha_contracts.Models;
 /// </summary>
 public class MvcContractContext : DbContext
 {
+    public MvcContractContext(DbContextOptions<MvcContractContext> options)
+        : base(options)
+    {
+    }
+
     public DbSet<Contract> Contract { get; set; }
     public DbSet<ContractResolution> ContractResolution { get; set; }
 }
